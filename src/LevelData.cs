@@ -1,0 +1,48 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[System.Serializable]
+public class LevelData {
+
+    public string id;
+    public GameObject containerGO;
+    public bool streamed;
+    public int price;
+
+    /// <summary>
+    /// Hidden fields are filled at runtime by menu code rather than in the inspector.
+    /// </summary>
+    [HideInInspector]
+    public WWW downloader;
+
+    [HideInInspector]
+    public GameObject lockIcon;
+    [HideInInspector]
+    public GameObject lockInfo;
+    [HideInInspector]
+    public GameObject developmentInfo;
+    [HideInInspector]
+    public GameObject downloadIcon;
+    [HideInInspector]
+    public Image downloadProgress;
+    [HideInInspector]
+    public Text downloadLabel;
+    [HideInInspector]
+    public RawImage image;
+    [HideInInspector]
+    public Text priceText;
+    /// <summary>
+    /// Unlock, release and download flags together decide which lock or download icons apply.
+    /// </summary>
+    public bool isUnlocked;
+    public bool isReleased;
+    public bool isDownloaded;
+
+    public Text titlename;
+    public Image BG;
+    public Sprite[] Background;
+    public string[] Name;
+    public string sceneBg;
+    public string Subpkg;
+    public string SubVersion;
+}
