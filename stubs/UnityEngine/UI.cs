@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's UI (UnityEngine.UI, UnityEngine.EventSystems): the widgets' state and the event data, no drawing.
+namespace UnityEngine.EventSystems {
+public abstract class UIBehaviour : MonoBehaviour { }
+public class EventSystem : UIBehaviour { public static EventSystem current { get; set; } }
+public abstract class AbstractEventData { }
+public class BaseEventData : AbstractEventData { public BaseEventData(EventSystem eventSystem) { } }
+public class PointerEventData : BaseEventData {
+    public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+    public Vector2 delta { get; set; }
+    public Vector2 position { get; set; }
+}
+}
+
+namespace UnityEngine.UI {
+[RequireComponent(typeof(RectTransform))]
+public abstract class Graphic : EventSystems.UIBehaviour { public virtual Color color { get; set; } = Color.white; }
+public class Text : Graphic { public virtual string text { get; set; } = ""; public int fontSize { get; set; } = 14; }
+public class Image : Graphic { public Sprite sprite { get; set; } public float fillAmount { get; set; } = 1; }
+public class RawImage : Graphic { public Texture texture { get; set; } }
+}
