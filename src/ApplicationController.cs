@@ -61,6 +61,7 @@ public class ApplicationController : MonoBehaviour {
         } else {
             DontDestroyOnLoad(gameObject);
             instance = this;
+            Instantiate(menuSoundControllerPrefab);
         }
 
         RiseSdk.Instance.Init();
@@ -296,6 +297,7 @@ public class ApplicationController : MonoBehaviour {
             RiseSdk.Instance.Toast("Fails" + curVideoType);
             Debug.LogError("fails");
             RiseSdkListener.OnAdEvent -= GetFreeCoin;
+            rewardCallbacks = null;
             // A closed or failed revive video resets the countdown to 10 and cancels the revive.
             if (curVideoType == VideoTypeReward.Revive && GameController.instance != null)
             {

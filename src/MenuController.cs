@@ -505,11 +505,11 @@ public class MenuController : MonoBehaviour {
                 // Only the day of the month is stored. 5 March and 5 April therefore count as the
                 // same day, and the popup is not shown on the later date.
                 PlayerPrefs.SetInt("FirstDay", UnbiasedTime.Instance.Now().Day);
-                DailyBonusController.display();
+                startupActions.Add(DailyBonusController.display);
 
             } else {
                 if (PlayerPrefs.GetInt("FirstDay") != UnbiasedTime.Instance.Now().Day) {
-                    DailyBonusController.display();
+                    startupActions.Add(DailyBonusController.display);
                     PlayerPrefs.SetInt("FirstDay", UnbiasedTime.Instance.Now().Day);
                 }
             }
@@ -520,6 +520,8 @@ public class MenuController : MonoBehaviour {
             freeRewardRedPoint.SetActive(false);
         }
         #endregion
+        checkIfReviewShouldBeAsked();
+        executeNextStartupAction();
     }
 
     public GameObject freeRewardRedPoint;

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class LoadingController : MonoBehaviour {
+    public GameObject container;
+
+    static LoadingController _instance;
+    public static LoadingController instance { get { if (_instance == null) _instance = GameObject.FindObjectOfType<LoadingController>(); return _instance; } }
+
+    public static void display() {
+        instance.container.SetActive(true);
+    }
+
+    public static void hide() {
+        instance.container.SetActive(false);
+    }
+}
