@@ -14,6 +14,7 @@ public class CFX_AutoDestructShuriken : MonoBehaviour
         if (GetComponent<ParticleSystem>().IsAlive(true))
         {
             yield return new WaitForSeconds(0.5f);
+            StartCoroutine("CheckIfAlive");
         }
         else
         {

@@ -715,11 +715,15 @@ public class GameController : MonoBehaviour
             if (carController.currentSpeed >= 100)
             {
                 currentHighSpeedDuration += Time.deltaTime;
+                finalHighspeedDuration += Time.deltaTime;
             }
             else
             {
                 currentHighSpeedDuration = 0;
             }
+            // In a two-way run the lanes left of x = 0 are the oncoming ones.
+            currentOppositeLaneDuration = (ApplicationController.laneType == LaneType.TWO_WAY && carController.transform.position.x < 0) ? currentOppositeLaneDuration + Time.deltaTime : 0;
+            if (currentOppositeLaneDuration > 0) finalWrongLaneDuration += Time.deltaTime;
         }
     }
     public delegate void extraTimeEndedHandler();
