@@ -20,6 +20,8 @@ public class ExtraTimeController : MonoBehaviour {
         }
     }
 
+    void OnDisable() { resetExtraTimes(); }
+
     void Update() {
         bool inside = CarController.instance.transform.position.z % interval > interval - length;
         if (inside == isInStretch) return;

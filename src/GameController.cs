@@ -721,8 +721,8 @@ public class GameController : MonoBehaviour
             {
                 currentHighSpeedDuration = 0;
             }
-            // In a two-way run the lanes left of x = 0 are the oncoming ones.
-            currentOppositeLaneDuration = (ApplicationController.laneType == LaneType.TWO_WAY && carController.transform.position.x < 0) ? currentOppositeLaneDuration + Time.deltaTime : 0;
+            // In a two-way run the lanes left of x = 0 are the oncoming ones; a crashed car adds no time.
+            currentOppositeLaneDuration = (ApplicationController.laneType == LaneType.TWO_WAY && carStatus == CarStatus.NORMAL && carController.transform.position.x < 0) ? currentOppositeLaneDuration + Time.deltaTime : 0;
             if (currentOppositeLaneDuration > 0) finalWrongLaneDuration += Time.deltaTime;
         }
     }
