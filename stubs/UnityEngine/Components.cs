@@ -13,8 +13,6 @@ public class Transform : Component, IEnumerable {
     [NonSerialized] internal Transform p;
     [NonSerialized] internal List<Transform> ch = new List<Transform>();
     public Vector3 localPosition { get => lp; set => lp = value; }
-    public Quaternion localRotation { get => lr; set => lr = value; }
-    public Vector3 localScale { get => ls; set => ls = value; }
     public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
     public Vector3 position { get => p == null ? lp : p.TransformPoint(lp); set => lp = p == null ? value : p.InverseTransformPoint(value); }
     public Quaternion rotation { get => p == null ? lr : p.rotation * lr; set => lr = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
@@ -44,17 +42,12 @@ public class Transform : Component, IEnumerable {
         v = Quaternion.Inverse(lr) * ((p == null ? v : p.InverseTransformPoint(v)) - lp);
         return new Vector3(v.x / ls.x, v.y / ls.y, v.z / ls.z);
     }
-    public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
     public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo = Space.Self) => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
     public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) { if (relativeTo == Space.Self) lr = lr * Quaternion.Euler(eulers); else rotation = Quaternion.Euler(eulers) * rotation; }
-    public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-    public void Translate(Vector3 translation, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
     public IEnumerator GetEnumerator() => new List<Transform>(ch).GetEnumerator();
 }
 
 public class RectTransform : Transform {
-    public Vector2 anchoredPosition { get; set; }
-    public Vector2 sizeDelta { get; set; }
 }
 
 public class Camera : Behaviour {
@@ -102,7 +95,6 @@ public class Animation : Behaviour {
 }
 
 public class CanvasGroup : Behaviour {
-    public float alpha { get; set; } = 1;
 }
 
 public class Renderer : Component {

@@ -30,7 +30,6 @@ public enum KeyCode {
 
 public static class Input {
     public static bool GetKeyDown(KeyCode key) => Host.keys.Contains(key);
-    public static bool GetKey(KeyCode key) => Host.keys.Contains(key);
     public static float GetAxis(string axisName) => Host.axes.TryGetValue(axisName, out float v) ? v : 0;
     public static Vector3 acceleration => Host.tilt;
 }
@@ -54,8 +53,6 @@ public static class PlayerPrefs { // values kept as type letter + text, written 
     public static void SetString(string key, string value) => set(key, "s" + value);
     public static string GetString(string key, string defaultValue = "") => get(key, 's') ?? defaultValue;
     public static bool HasKey(string key) => D.ContainsKey(key);
-    public static void DeleteKey(string key) { D.Remove(key); Save(); }
-    public static void DeleteAll() { D.Clear(); Save(); }
     public static void Save() { if (D != null && from != null) File.WriteAllText(from, JsonSerializer.Serialize(d)); }
 }
 
@@ -65,7 +62,6 @@ public static class Debug {
     public static void Log(object message, Object context) => line("", message);
     public static void LogError(object message) => line("[error] ", message);
     public static void LogError(object message, Object context) => line("[error] ", message);
-    public static void LogWarning(object message) => line("[warning] ", message);
 }
 
 public static class Application {
@@ -102,25 +98,13 @@ public static class Resources {
 }
 
 public class AssetBundle : Object { // no bundles here: nothing loads
-    public static AssetBundle LoadFromFile(string path) => null;
     public Object LoadAsset(string name) => null;
     public void Unload(bool unloadAllLoadedObjects) { }
 }
 
-public class WWW : IDisposable { // no network: done at once with an error
-    public WWW(string url) { this.url = url; }
-    public string url { get; private set; }
-    public bool isDone => true;
-    public float progress => 1;
-    public string error => "offline";
-    public void Dispose() { }
-}
+public class WWW { }
 
-public class TouchScreenKeyboard {
-    public static TouchScreenKeyboard Open(string text) => new TouchScreenKeyboard { text = text, active = true };
-    public string text { get; set; }
-    public bool active { get; set; }
-}
+public class TouchScreenKeyboard { }
 
 public delegate void AndroidJavaRunnable();
 public class AndroidJavaObject : IDisposable { // calls are printed; a runnable argument is run
@@ -140,7 +124,7 @@ public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(stri
 }
 
 namespace UnityEngine.SceneManagement {
-public static class SceneManager { public static void LoadScene(string sceneName) => Application.LoadLevel(sceneName); }
+public static class SceneManager { }
 }
 
 namespace UnityEngine.iOS {

@@ -98,10 +98,8 @@ public class MonoBehaviour : Behaviour {
     void stop(Predicate<Coroutine> p) => Host.routines.FindAll(c => (object)c.owner == this && p(c)).ForEach(Host.stop);
     public void StopCoroutine(IEnumerator routine) => stop(c => c.root == routine);
     public void StopCoroutine(string methodName) => stop(c => c.name == methodName);
-    public void StopAllCoroutines() => stop(c => true);
     public void Invoke(string methodName, float time) => Host.invokes.Add(new Host.Inv { b = this, m = methodName, at = Time.t + time });
     public void CancelInvoke() => Host.invokes.RemoveAll(i => (object)i.b == this);
-    public bool IsInvoking(string methodName) => Host.invokes.Exists(i => (object)i.b == this && i.m == methodName);
 }
 
 public class ScriptableObject : Object {

@@ -14,7 +14,7 @@ public class PointerEventData : BaseEventData {
 namespace UnityEngine.UI {
 [RequireComponent(typeof(RectTransform))]
 public abstract class Graphic : EventSystems.UIBehaviour { public virtual Color color { get; set; } = Color.white; }
-public class Text : Graphic { public virtual string text { get; set; } = ""; public int fontSize { get; set; } = 14; }
-public class Image : Graphic { public Sprite sprite { get; set; } public float fillAmount { get; set; } = 1; }
+public class Text : Graphic { public virtual string text { get; set; } = ""; }
+public class Image : Graphic { public float fillAmount { get; set; } = 1; }
 public class RawImage : Graphic { public Texture texture { get; set; } }
 }
