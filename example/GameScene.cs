@@ -118,7 +118,7 @@ public static class GameScene {
         camera.gameObject.AddComponent<Camera>();
         SoundController sound = Common.make<SoundController>("SoundController");
         sound.engine = sound.gameObject.AddComponent<AudioSource>();
-        sound.engine.clip = new AudioClip();
+        sound.engine.clip = AudioClip.Create("engine", 44100, 1, 44100, false);
         sound.engine.loop = true;
         ExtraTimeController extraTime = Common.make<ExtraTimeController>("ExtraTimeController");
         Common.make<CarSelect>("CarSelect").CarPrefab = cars;

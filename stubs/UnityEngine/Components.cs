@@ -70,6 +70,7 @@ public class ParticleSystem : Component {
 }
 
 public class AudioClip : Object {
+    AudioClip() { }
     public float length { get; private set; } = 1;
     public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => new AudioClip { name = name, length = (float)lengthSamples / frequency };
 }

@@ -21,12 +21,7 @@ public static class Time {
     internal static void reset() { t = ut = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; }
 }
 
-public enum KeyCode {
-    None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-    Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-    A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-    UpArrow = 273, DownArrow, RightArrow, LeftArrow
-}
+public enum KeyCode { None = 0, Escape = 27, Space = 32, C = 99 }
 
 public static class Input {
     public static bool GetKeyDown(KeyCode key) => Host.keys.Contains(key);
