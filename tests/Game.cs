@@ -47,4 +47,10 @@ static class Game {
     public static void frames(int n) {
         Host.Step(n);
     }
+
+    // A key pressed for one frame.
+    public static void key(KeyCode k) {
+        Host.PressKey(k);
+        Host.Step(1);
+    }
 }

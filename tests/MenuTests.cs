@@ -11,11 +11,6 @@ static class Menu {
     public static DailyBonusController bonus { get { return DailyBonusController.instance; } }
     public static GarageController garage { get { return GarageController.instance; } }
 
-    public static void escape() {
-        Host.PressKey(KeyCode.Escape);
-        Game.frames(1);
-    }
-
     // What the code prints (ad calls, toasts, opened URLs) while a runs.
     public static string said(Action a) {
         TextWriter was = Console.Out;
@@ -254,7 +249,7 @@ public class MenuJobs {
             () => StoreController.isOpen, () => HighlightController.isOpen, () => MiniGameController.isOpen };
         for (int i = 0; i < open.Length; i++) {
             for (int j = i; j < open.Length; j++) Assert.True(open[j]());
-            escape();
+            Game.key(KeyCode.Escape);
             Assert.False(open[i]());
         }
         Assert.True(menu.containerGO.activeSelf);
@@ -454,17 +449,17 @@ public class MenuRules {
         Game.frames(30);
         garage.buttonRaceClicked();
         LevelMenuController.instance.buttonLevelClicked(0);
-        escape();
+        Game.key(KeyCode.Escape);
         Assert.Equal(MenuState.LEVELSELECT, MenuController.menuState);
-        escape();
+        Game.key(KeyCode.Escape);
         Assert.Equal(MenuState.CARSELECT, MenuController.menuState);
         ShareController.instance.display();
-        escape();
+        Game.key(KeyCode.Escape);
         Assert.False(ShareController.isOpen);
         Assert.Equal(MenuState.CARSELECT, MenuController.menuState);
-        escape();
+        Game.key(KeyCode.Escape);
         Assert.Equal(MenuState.PLAYNOWSCREEN, MenuController.menuState);
         Assert.True(menu.playnowGO.activeSelf);
-        Assert.Contains("[ad] OnExit", said(escape));
+        Assert.Contains("[ad] OnExit", said(() => Game.key(KeyCode.Escape)));
     }
 }

@@ -44,11 +44,6 @@ public class RaceTests {
         Game.frames(1);
     }
 
-    static void key(KeyCode k) {
-        Host.PressKey(k);
-        Game.frames(1);
-    }
-
     static void until(Func<bool> done) {
         for (int i = 0; i < 3000 && !done(); i++) Game.frames(1);
         Assert.True(done());
@@ -211,7 +206,7 @@ public class RaceTests {
     public void slowMotionToggles() {
         Game.race();
         clearRoad();
-        key(KeyCode.Space);
+        Game.key(KeyCode.Space);
         Assert.Equal((true, 0.25f, 30f), (GameController.isSlowMotionActive, Time.timeScale, car.currentStrafeSpeed));
         Game.frames(60);
         Assert.Equal(1.25f, GameController.slowmotionTimeLeft, 2);
@@ -482,7 +477,7 @@ public class RaceTests {
         Assert.Equal(1f, Time.timeScale);
         until(() => TutorialController.isOpen);
         Assert.True(car.currentSpeed > 120 && tutorial.slowMotionPanel.activeSelf);
-        key(KeyCode.Escape);
+        Game.key(KeyCode.Escape);
         Assert.Equal((false, false), (TutorialController.isOpen, PauseController.isOpen));
         Host.LoadScene("game");
         Game.frames(200);
@@ -495,16 +490,16 @@ public class RaceTests {
     public void escapeActsOnTopScreen() {
         Game.race();
         clearRoad();
-        key(KeyCode.Escape);
+        Game.key(KeyCode.Escape);
         Assert.Equal((GameStatus.PAUSED, true), (status, PauseController.isOpen));
-        key(KeyCode.Escape);
+        Game.key(KeyCode.Escape);
         Assert.False(PauseController.isOpen);
         Game.frames(181);
         crash();
         Game.frames(62);
-        key(KeyCode.Escape);
+        Game.key(KeyCode.Escape);
         gameOverAfterHalfASecond();
-        key(KeyCode.Escape);
+        Game.key(KeyCode.Escape);
         Assert.Equal("mainmenu", Application.loadedLevelName);
     }
 
@@ -514,7 +509,7 @@ public class RaceTests {
         CameraController camera = CameraController.instance;
         Assert.Same(camera.GetComponent<Camera>(), Camera.main);
         Assert.Equal(pos + camera.backOffset, camera.transform.position);
-        key(KeyCode.C);
+        Game.key(KeyCode.C);
         Assert.Equal(CameraMode.HOOD, DataController.instance.cameraMode);
         Assert.Equal(pos + camera.hoodOffset, camera.transform.position);
         input.toggleCamera();
