@@ -18,17 +18,10 @@ public class Transform : Component, IEnumerable {
     public Quaternion rotation { get => p == null ? lr : p.rotation * lr; set => lr = p == null ? value : Quaternion.Inverse(p.rotation) * value; }
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
-    public Vector3 forward => rotation * Vector3.forward;
     public Transform parent { get => p; set => SetParent(value, true); }
     public Transform root => p == null ? this : p.root;
     public int childCount => ch.Count;
     public Transform GetChild(int index) => ch[index];
-    public Transform Find(string n) {
-        Transform t = this;
-        foreach (string s in n.Split('/')) if ((t = t.ch.Find(c => c.name == s)) == null) return null;
-        return t;
-    }
-    public void SetParent(Transform parent) => SetParent(parent, true);
     public void SetParent(Transform parent, bool worldPositionStays) {
         Vector3 pos = position, sc = lossyScale; Quaternion rot = rotation; bool was = go.activeInHierarchy;
         p?.ch.Remove(this);
@@ -118,9 +111,7 @@ public class Material : Object {
     public Texture mainTexture { get; set; }
 }
 public class Texture : Object {
-    public virtual int width { get; set; }
-    public virtual int height { get; set; }
 }
-public class Texture2D : Texture { Texture2D() { } public Texture2D(int width, int height) { this.width = width; this.height = height; } }
+public class Texture2D : Texture { Texture2D() { } public Texture2D(int width, int height) { } }
 public class Sprite : Object { }
 }

@@ -15,7 +15,6 @@ public static class Host {
     internal static List<Coroutine> routines = new List<Coroutine>();
     internal static List<Inv> invokes = new List<Inv>();
     static List<Object> doomed = new List<Object>();
-    static List<(Object o, double at)> later = new List<(Object, double)>();
     static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
     internal static Dictionary<string, Object> resources = new Dictionary<string, Object>();
     internal static string scene = "", pendingLevel;
@@ -67,7 +66,7 @@ public static class Host {
 
     public static void Reset() {
         foreach (GameObject g in objects.ToList()) if (g.transform.p == null) kill(g);
-        objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear(); later.Clear();
+        objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); doomed.Clear();
         scenes.Clear(); resources.Clear(); keys.Clear(); axes.Clear(); tilt = Vector3.zero;
         scene = ""; pendingLevel = PrefsFile = null; mode = 0;
         Time.reset(); PlayerPrefs.reset(); Random.reset(); RiseSdk.rewardAd = RiseSdk.RewardAd.NONE;
@@ -119,12 +118,10 @@ public static class Host {
     internal static IEnumerable<Object> found(Type type) =>
         objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.comps).Where(type.IsInstanceOfType).ToList();
 
-    internal static void destroy(Object o, float t) {
-        if (o == null) return;
-        if (t > 0) later.Add((o, Time.t + t)); else if (!doomed.Exists(x => (object)x == o)) doomed.Add(o);
+    internal static void destroy(Object o) {
+        if (o != null && !doomed.Exists(x => (object)x == o)) doomed.Add(o);
     }
     static void flush() { // Destroy acts at the end of the frame
-        for (int i = later.Count - 1; i >= 0; i--) if (Time.t >= later[i].at) { Object o = later[i].o; later.RemoveAt(i); destroy(o, 0); }
         while (doomed.Count > 0) {
             Object o = doomed[0]; doomed.RemoveAt(0);
             if (o is GameObject g) kill(g);
@@ -175,7 +172,7 @@ public static class Host {
     }
 
     // Instantiate copies a tree as Unity's serialization does
-    internal static Object instantiate(Object src, bool place, Vector3 pos = default(Vector3), Quaternion rot = default(Quaternion)) {
+    internal static Object instantiate(Object src) {
         if (src == null) throw new ArgumentException("The Object you want to instantiate is null.");
         Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
         int m = mode; if (m == 0) mode = 1;
@@ -186,7 +183,7 @@ public static class Host {
             root = clone(sg, map);
             foreach (var kv in map.ToList()) if (kv.Key is Component) fill(kv.Key, kv.Value, map);
             root.name = sg.name + "(Clone)";
-            root.transform.lp = place ? pos : sg.transform.position; root.transform.lr = place ? rot : sg.transform.rotation;
+            root.transform.lp = sg.transform.position; root.transform.lr = sg.transform.rotation;
         } finally { mode = m; }
         if (mode == 0) activate(root);
         return (Object)map[src];

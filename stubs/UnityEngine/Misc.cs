@@ -89,7 +89,6 @@ public static class RenderSettings {
 
 public static class Resources {
     public static Object Load(string path) => Host.resources.TryGetValue(path, out Object o) ? o : null;
-    public static T Load<T>(string path) where T : Object => Load(path) as T;
 }
 
 public class AssetBundle : Object { // no bundles here: nothing loads
@@ -109,9 +108,7 @@ public class AndroidJavaObject : IDisposable { // calls are printed; a runnable 
         Console.WriteLine("[android] " + cls + "." + methodName + " " + string.Join(", ", args));
         foreach (object a in args) (a as AndroidJavaRunnable)?.Invoke();
     }
-    public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
     public void CallStatic(string methodName, params object[] args) => Call(methodName, args);
-    public T CallStatic<T>(string methodName, params object[] args) => Call<T>(methodName, args);
     public T GetStatic<T>(string fieldName) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(cls + "." + fieldName) : default(T);
     public void Dispose() { }
 }

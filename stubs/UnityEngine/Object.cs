@@ -16,12 +16,10 @@ public class Object {
     public override bool Equals(object other) => this == (other as Object);
     public override int GetHashCode() => base.GetHashCode();
     public override string ToString() => name + " (" + GetType() + ")";
-    public static void Destroy(Object obj, float t = 0f) => Host.destroy(obj, t);
-    public static void DestroyObject(Object obj, float t = 0f) => Host.destroy(obj, t);
+    public static void Destroy(Object obj) => Host.destroy(obj);
+    public static void DestroyObject(Object obj) => Host.destroy(obj);
     public static void DontDestroyOnLoad(Object target) => (target as GameObject ?? ((Component)target).go).transform.root.go.ddol = true;
-    public static Object Instantiate(Object original) => Host.instantiate(original, false);
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Host.instantiate(original, true, position, rotation);
-    public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+    public static Object Instantiate(Object original) => Host.instantiate(original);
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
     public static Object FindObjectOfType(Type type) { foreach (Object o in Host.found(type)) return o; return null; }
 }
@@ -32,7 +30,6 @@ public sealed class GameObject : Object {
     public Transform transform { get; private set; }
     public GameObject() : this("New Game Object") { }
     public GameObject(string name) { this.name = name; if (!asset) Host.objects.Add(this); transform = (Transform)raw(typeof(Transform)); }
-    public GameObject(string name, params Type[] components) : this(name) { foreach (Type t in components) AddComponent(t); }
     public GameObject gameObject => this;
     public bool activeSelf => active;
     public bool activeInHierarchy => active && (transform.p == null || transform.p.go.activeInHierarchy);

@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine's UI (UnityEngine.UI, UnityEngine.EventSystems): the widgets' state and the event data, no drawing.
 namespace UnityEngine.EventSystems {
 public abstract class UIBehaviour : MonoBehaviour { }
-public class EventSystem : UIBehaviour { public static EventSystem current { get; set; } }
+public class EventSystem : UIBehaviour { }
 public abstract class AbstractEventData { }
 public class BaseEventData : AbstractEventData { public BaseEventData(EventSystem eventSystem) { } }
 public class PointerEventData : BaseEventData {
     public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     public Vector2 delta { get; set; }
-    public Vector2 position { get; set; }
 }
 }
 
@@ -16,5 +15,5 @@ namespace UnityEngine.UI {
 public abstract class Graphic : EventSystems.UIBehaviour { public virtual Color color { get; set; } = Color.white; }
 public class Text : Graphic { public virtual string text { get; set; } = ""; }
 public class Image : Graphic { public float fillAmount { get; set; } = 1; }
-public class RawImage : Graphic { public Texture texture { get; set; } }
+public class RawImage : Graphic { }
 }
