@@ -15,9 +15,9 @@ public static class GameScene {
             particle.duration = 1;
             return particle.gameObject;
         }));
-        Host.AddResource("Theme/desert", Host.Prefab(() => theme("desert", ("desertRoad", 0, new[] { 1, 2 }, 2, 4), ("canyon", 1, new[] { 0 }, 1, 3), ("oasis", 2, new[] { 0 }, 1, 2))));
-        Host.AddResource("Theme/cityday", Host.Prefab(() => theme("cityday", ("street", 0, new[] { 1, 2 }, 1, 3), ("bridge", 1, new[] { 0 }, 1, 2), ("tunnel", 2, new[] { 0, 1 }, 2, 3))));
-        Host.AddResource("Theme/snow", Host.Prefab(() => theme("snow", ("snowRoad", 0, new[] { 1 }, 2, 4), ("pineForest", 1, new[] { 0 }, 1, 3))));
+        Host.AddResource("Theme/desert", Host.Prefab(() => theme("desert", "oasis", ("desertRoad", 0, new[] { 1, 2 }, 2, 4), ("canyon", 1, new[] { 0 }, 1, 3), ("oasis", 2, new[] { 0 }, 1, 2))));
+        Host.AddResource("Theme/cityday", Host.Prefab(() => theme("cityday", "tunnel", ("street", 0, new[] { 1, 2 }, 1, 3), ("bridge", 1, new[] { 0 }, 1, 2), ("tunnel", 2, new[] { 0, 1 }, 2, 3))));
+        Host.AddResource("Theme/snow", Host.Prefab(() => theme("snow", "pineForest", ("snowRoad", 0, new[] { 1 }, 2, 4), ("pineForest", 1, new[] { 0 }, 1, 3))));
         GameObject[] models = new GameObject[3];
         for (int i = 0; i < 3; i++) {
             string model = new[] { "aiHatchback", "aiVan", "aiTruck" }[i];
@@ -38,7 +38,8 @@ public static class GameScene {
         Host.RegisterScene("game", () => build(cars));
     }
 
-    static GameObject theme(string name, params (string name, int type, int[] next, int min, int max)[] tiles) {
+    // One tile type of each theme is an extra-time road: it holds an EXTRA_TIME trigger.
+    static GameObject theme(string name, string extraTimeTile, params (string name, int type, int[] next, int min, int max)[] tiles) {
         LevelController level = Common.make<LevelController>(name);
         level.activeTiles = new List<LevelTile>();
         level.usableTiles = new List<LevelTile>();
@@ -49,6 +50,7 @@ public static class GameScene {
             tile.minRepeat = t.min;
             tile.maxRepeat = t.max;
             tile.tileLength = 50;
+            if (t.name == extraTimeTile) Common.make<BaseTrigger>("extraTimeTrigger", tile.transform).triggerType = TriggerType.EXTRA_TIME;
         }
         level.enabled = false;
         return level.gameObject;
@@ -85,6 +87,7 @@ public static class GameScene {
         hud.timerPanel.SetActive(false);
         hud.nearMissPanel.SetActive(false);
         hud.extraTimePanel.SetActive(false);
+        hud.multiplierTimeLeftImage.type = Image.Type.Filled;
 
         InputController input = Common.make<InputController>("InputController");
         // The on-screen controls are part of the HUD.
@@ -99,7 +102,7 @@ public static class GameScene {
                 m.rootGO = Common.label(hud.container.transform, control + "_" + acceleration, "controls").gameObject;
                 m.slowMotionBGGO = Common.child(m.rootGO.transform, "slowMotionBar");
                 m.slowMotionFGGO = Common.child(m.rootGO.transform, "slowMotionFill");
-                m.slowMotionFGGO.AddComponent<Image>();
+                m.slowMotionFGGO.AddComponent<Image>().type = Image.Type.Filled;
                 m.slowMotionClickArea = Common.child(m.rootGO.transform, "slowMotionButton");
                 m.gasSprite = Common.make<Image>("gasButton", m.rootGO.transform);
                 m.brakeSprite = Common.make<Image>("brakeButton", m.rootGO.transform);
@@ -107,6 +110,10 @@ public static class GameScene {
                 mappings.Add(m);
             }
         input.controlModeMappings = mappings.ToArray();
+        // The slow-motion bar's colours, from a full budget to a spent one.
+        input.slowMotionFullColor = Color.green;
+        input.slowMotionHalfColor = Color.yellow;
+        input.slowMotionEmptyColor = Color.red;
 
         GameOverController over = ui<GameOverController>();
         game.overDoubleBtn = Common.label(over.container.transform, "DoubleCoinsButton", "x2 coins (video)").gameObject;

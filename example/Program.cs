@@ -64,13 +64,26 @@ static class Program {
         return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
     }
 
-    // What the screen shows: the active panels, the active labels' text, the player's coins and tickets.
+    // What the screen shows: the active panels, the active labels' text, the fill and colour of the active bars, the road in a race, the player's coins and tickets.
     static void show() {
         var live = Host.Objects().Where(g => g.activeInHierarchy).ToList();
         Console.WriteLine("panels: " + string.Join(", ", live.Where(g => g.name.EndsWith("Panel")).Select(g => g.name)));
-        foreach (GameObject g in live)
+        foreach (GameObject g in live) {
             foreach (Text t in g.GetComponents<Text>())
                 if (!string.IsNullOrEmpty(t.text)) Console.WriteLine(t.name + ": " + t.text.Replace("\n", " | "));
+            foreach (Image i in g.GetComponents<Image>())
+                if (i.type == Image.Type.Filled) Console.WriteLine(i.name + ": fill " + i.fillAmount.ToString("0.00") + " " + i.color);
+        }
+        // The road, as the camera would show it: the car's x and the traffic up to 100 m ahead.
+        if (CarController.instance != null) {
+            Vector3 car = CarController.instance.transform.position;
+            string road = "road: car x " + car.x.ToString("0.0") + " | traffic";
+            foreach (Transform ai in TrafficController.instance.transform) {
+                float ahead = ai.position.z - car.z;
+                if (ahead > -5f && ahead < 100f) road += " x " + ai.position.x.ToString("0.0") + " in " + ahead.ToString("0") + " m,";
+            }
+            Console.WriteLine(road);
+        }
         if (DataController.instance != null) Console.WriteLine("coins " + DataController.instance.coins + "  tickets " + DataController.instance.tickets);
     }
 }

@@ -1,13 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Extra-time stretches of the road, length long at the end of every interval; the car entering
-/// and leaving one is reported to GameController.
+/// Reports the car entering and leaving an extra-time stretch to GameController: a laid tile that
+/// holds a BaseTrigger of type EXTRA_TIME, as long as the tile.
 /// </summary>
 public class ExtraTimeController : MonoBehaviour {
-    public float interval = 600f;
-    public float length = 60f;
-
     bool isInStretch;
 
     static ExtraTimeController _instance;
@@ -23,7 +20,13 @@ public class ExtraTimeController : MonoBehaviour {
     void OnDisable() { resetExtraTimes(); }
 
     void Update() {
-        bool inside = CarController.instance.transform.position.z % interval > interval - length;
+        float z = CarController.instance.transform.position.z;
+        bool inside = false;
+        foreach (LevelTile tile in LevelController.instance.activeTiles) {
+            BaseTrigger trigger = tile.GetComponentInChildren<BaseTrigger>();
+            if (trigger != null && trigger.triggerType == TriggerType.EXTRA_TIME)
+                inside |= z >= trigger.transform.position.z && z < trigger.transform.position.z + tile.tileLength;
+        }
         if (inside == isInStretch) return;
         isInStretch = inside;
         if (inside) GameController.extraTimeRoadStarted();

@@ -16,8 +16,8 @@ public class InGameController : MonoBehaviour {
     public Text scoreLabel;
     public Text distanceLabel;
     public Text multiplierLabel;
+    public Image multiplierTimeLeftImage;
     public Text timeLeftLabel;
-    public Text roadLabel;
 
     public delegate void screenTimerHandler();
     public static event screenTimerHandler screenTimerBegan;
@@ -99,14 +99,8 @@ public class InGameController : MonoBehaviour {
         scoreLabel.text = "Score " + (int)GameController.score;
         distanceLabel.text = (car.transform.position.z / 3600f / car.speedFactor).ToString("0.00") + " km";
         multiplierLabel.text = "x" + GameController.scoreMultiplier;
+        multiplierTimeLeftImage.fillAmount = GameController.getScoreMultiplierTimeLeftPercent();
         timeLeftLabel.text = "Time " + GameController.getTimeLeft() + (timeAttackTimerAnimationEnumerator != null ? " !" : "");
         extraTimePanel.SetActive(GameController.isInExtraTime);
-        // What the screen would show of the road: the car's x and the traffic up to 100 m ahead.
-        string road = "car x " + car.transform.position.x.ToString("0.0") + " | traffic";
-        foreach (Transform ai in TrafficController.instance.transform) {
-            float ahead = ai.position.z - car.transform.position.z;
-            if (ahead > -5f && ahead < 100f) road += " x " + ai.position.x.ToString("0.0") + " in " + ahead.ToString("0") + " m,";
-        }
-        roadLabel.text = road;
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 public class RaceTests {
@@ -196,10 +197,14 @@ public class RaceTests {
         Game.frames(30);
         Assert.Equal((300f, "<< NEAR MISS +200", "x3"), (GameController.score, hud.nearMissLabel.text, hud.multiplierLabel.text));
         Assert.Equal(CarStatus.NORMAL, GameController.carStatus);
+        // The multiplier's time left: 4 s from the last pass.
+        float fill = hud.multiplierTimeLeftImage.fillAmount;
+        Assert.InRange(fill, 0.5f, 0.99f);
         Game.frames(180);
         Assert.Equal(("x3", false), (hud.multiplierLabel.text, hud.nearMissPanel.activeSelf));
+        Assert.Equal(fill - 0.75f, hud.multiplierTimeLeftImage.fillAmount, 2);
         Game.frames(60);
-        Assert.Equal("x1", hud.multiplierLabel.text);
+        Assert.Equal(("x1", 1f), (hud.multiplierLabel.text, hud.multiplierTimeLeftImage.fillAmount));
     }
 
     [Fact] // 15
@@ -219,15 +224,14 @@ public class RaceTests {
     public void slowMotionBudgetDrainsAndRefills() {
         Game.race();
         clearRoad();
-        input.slowMotionFullColor = Color.green;
-        input.slowMotionEmptyColor = Color.red;
-        input.slowMotionHalfColor = Color.yellow;
         Game.frames(1);
-        Assert.Equal(Color.green, input.currentMapping.slowMotionFGImage.color);
+        Image bar = input.currentMapping.slowMotionFGImage;
+        Assert.Equal(input.slowMotionFullColor, bar.color);
         input.slowmotionClicked();
         Game.frames(300);
         float left = GameController.slowmotionTimeLeft;
-        Assert.Equal(Color.Lerp(Color.red, Color.yellow, left / 1.5f * 2), input.currentMapping.slowMotionFGImage.color);
+        Assert.Equal(Color.Lerp(input.slowMotionEmptyColor, input.slowMotionHalfColor, left / 1.5f * 2), bar.color);
+        Assert.NotEqual(input.slowMotionFullColor, bar.color);
         Game.frames(70);
         Assert.Equal((false, 1f), (GameController.isSlowMotionActive, Time.timeScale));
         left = GameController.slowmotionTimeLeft;
@@ -393,15 +397,25 @@ public class RaceTests {
     }
 
     [Fact]
-    public void extraTimeGainsWithSpeedAndEndsWithRun() {
+    public void extraTimeGainsOnlyOnTriggerTilesAndEndsWithRun() {
         Game.race(GameType.TIME_ATTACK);
         clearRoad();
-        until(() => GameController.isInExtraTime);
+        int stretches = 0;
+        // Through one extra-time stretch and into the next.
+        for (int i = 0; i < 3000 && stretches < 2; i++) {
+            // The clock reads the last frame's stretch and speed; ExtraTimeController sees the car where the last frame left it.
+            float z = pos.z, left = GameController.timeAttackLeftTime, speed = car.currentSpeed;
+            bool was = GameController.isInExtraTime;
+            Game.frames(1);
+            bool onTrigger = LevelController.instance.activeTiles.Any(t => t.GetComponentInChildren<BaseTrigger>()?.triggerType == TriggerType.EXTRA_TIME
+                && z >= t.transform.position.z && z < t.transform.position.z + t.tileLength);
+            Assert.Equal(onTrigger, GameController.isInExtraTime);
+            Assert.Equal(was ? left + speed / 25 / 60 : left - 1 / 60f, GameController.timeAttackLeftTime, 4);
+            if (onTrigger && !was) stretches++;
+        }
+        Assert.Equal(2, stretches);
         Game.frames(1);
         Assert.True(hud.extraTimePanel.activeSelf);
-        float left = GameController.timeAttackLeftTime, speed = car.currentSpeed;
-        Game.frames(30);
-        Assert.Equal(left + 0.5f * speed / 25, GameController.timeAttackLeftTime, 1);
         input.pauseClicked();
         input.homeClicked();
         Game.frames(1);

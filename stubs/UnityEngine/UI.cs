@@ -14,6 +14,11 @@ namespace UnityEngine.UI {
 [RequireComponent(typeof(RectTransform))]
 public abstract class Graphic : EventSystems.UIBehaviour { public virtual Color color { get; set; } = Color.white; }
 public class Text : Graphic { public virtual string text { get; set; } = ""; }
-public class Image : Graphic { public float fillAmount { get; set; } = 1; }
+public class Image : Graphic {
+    public enum Type { Simple, Sliced, Tiled, Filled }
+    public Type type;
+    float fill = 1;
+    public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+}
 public class RawImage : Graphic { }
 }
