@@ -15,7 +15,7 @@ namespace UnityEngine.UI {
 public abstract class Graphic : EventSystems.UIBehaviour { public virtual Color color { get; set; } = Color.white; }
 public class Text : Graphic { public virtual string text { get; set; } = ""; }
 public class Image : Graphic {
-    public enum Type { Simple, Sliced, Tiled, Filled }
+    public enum Type { Simple, Filled }
     public Type type;
     float fill = 1;
     public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
