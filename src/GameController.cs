@@ -550,7 +550,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void screenTimerEnded()
     {
-        UnityEngine.Time.timeScale = 1;
+        UnityEngine.Time.timeScale = isSlowMotionActive ? 0.25f : 1;
         if (gameStatus == GameStatus.PAUSED)
         {
             if (gameResumed != null)
@@ -560,7 +560,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            if (ApplicationController.gameType == GameType.TIME_ATTACK)
+            if (ApplicationController.gameType == GameType.TIME_ATTACK && gameStatus == GameStatus.STARTING)
             {
                 timeAttackStartTime = Time.time;
                 timeAttackLeftTime = timeAttackDuration;

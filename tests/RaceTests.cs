@@ -480,15 +480,18 @@ public class RaceTests {
 
     [Fact] // 21
     public void speedTutorialsShowOnce() {
-        Game.race(tutorials: true);
+        Game.race(GameType.TIME_ATTACK, tutorials: true);
         clearRoad();
         TutorialController tutorial = TutorialController.instance;
         until(() => TutorialController.isOpen);
         Assert.True(car.currentSpeed > 100);
         Assert.Equal((true, 0f, false), (tutorial.highSpeedPanel.activeSelf, Time.timeScale, DataController.instance.shouldDisplayTutorialForHighSpeed));
         TutorialController.closeActiveTutorial();
+        float left = GameController.timeAttackLeftTime;
         Game.frames(181);
+        // The countdown after a tutorial goes on with the run's clock.
         Assert.Equal(1f, Time.timeScale);
+        Assert.InRange(GameController.timeAttackLeftTime, left - 0.2f, left + 0.2f);
         until(() => TutorialController.isOpen);
         Assert.True(car.currentSpeed > 120 && tutorial.slowMotionPanel.activeSelf);
         Game.key(KeyCode.Escape);
