@@ -20,7 +20,7 @@ public static class MenuScene {
         bonus.dailyBonuses = new List<DailyBonus>();
         for (int i = 1; i <= 4; i++) {
             Transform t = Common.child(bonus.container.transform, "Slot" + i).transform;
-            DailyBonus slot = new DailyBonus { tickets = 1 };
+            DailyBonus slot = new DailyBonus();
             slot.dayLabel = Common.label(t, "Slot" + i + "Day", "");
             slot.giftLabel = Common.label(t, "Slot" + i + "Gift", "");
             slot.claimButtonGO = Common.label(t, "Slot" + i + "Claim", "CLAIM NOW").gameObject;

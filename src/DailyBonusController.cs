@@ -246,7 +246,7 @@ public class DailyBonusController : MonoBehaviour
             view.dayLabel.text = string.Format(ScriptLocalization.day, i);
             string gift = string.Empty;
 
-            if (view.tickets > 0)
+            if (bonus.tickets > 0)
             {
                 gift += string.Format(ScriptLocalization.bonus_ticket, bonus.tickets);
                 if (bonus.tickets > 1)

@@ -502,15 +502,14 @@ public class MenuController : MonoBehaviour {
         if (DailyBonusController.instance.canClaim) {
 
             if (!PlayerPrefs.HasKey("FirstDay")) {
-                // Only the day of the month is stored. 5 March and 5 April therefore count as the
-                // same day, and the popup is not shown on the later date.
-                PlayerPrefs.SetInt("FirstDay", UnbiasedTime.Instance.Now().Day);
+                // The day is stored as a count of days, so 5 March and 5 April count as different days.
+                PlayerPrefs.SetInt("FirstDay", (UnbiasedTime.Instance.Now() - DateTime.MinValue).Days);
                 startupActions.Add(DailyBonusController.display);
 
             } else {
-                if (PlayerPrefs.GetInt("FirstDay") != UnbiasedTime.Instance.Now().Day) {
+                if (PlayerPrefs.GetInt("FirstDay") != (UnbiasedTime.Instance.Now() - DateTime.MinValue).Days) {
                     startupActions.Add(DailyBonusController.display);
-                    PlayerPrefs.SetInt("FirstDay", UnbiasedTime.Instance.Now().Day);
+                    PlayerPrefs.SetInt("FirstDay", (UnbiasedTime.Instance.Now() - DateTime.MinValue).Days);
                 }
             }
 

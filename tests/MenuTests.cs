@@ -133,6 +133,8 @@ public class MenuJobs {
         Assert.Equal(0, data.coins);
         Assert.False(DailyBonusController.isOpen);
         Assert.Equal("DAY 1", bonus.dailyBonuses[0].dayLabel.text);
+        Assert.Equal("1 TICKET", bonus.dailyBonuses[0].giftLabel.text);
+        Assert.StartsWith("2 TICKETS", bonus.dailyBonuses[3].giftLabel.text);
         Assert.True(bonus.dailyBonuses[0].claimedGO.activeSelf);
         Assert.False(bonus.dailyBonuses[0].claimButtonGO.activeSelf);
         for (int i = 1; i < 4; i++) Assert.True(bonus.dailyBonuses[i].waitGO.activeSelf);
@@ -224,7 +226,7 @@ public class MenuJobs {
 
     [Fact]
     public void reviewAskedOnThirdLaunchAndYesOpensStore() {
-        relaunch(() => { data.launchCount = 2; PlayerPrefs.SetInt("FirstDay", DateTime.Now.Day); });
+        relaunch(() => { data.launchCount = 2; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
         Assert.Equal(3, data.launchCount);
         Assert.True(PopupController.isOpen);
         menu.checkIfDailyBonusShouldBeDisplayed();
@@ -426,13 +428,13 @@ public class MenuRules {
     public void reviewAskedOnlyOnListedLaunchesAndNoGoesOnWithQueue() {
         int[] launches = { 2, 3, 4, 7, 10, 15, 16 };
         foreach (int n in launches) {
-            relaunch(() => { data.launchCount = n - 1; PlayerPrefs.SetInt("FirstDay", DateTime.Now.Day); });
+            relaunch(() => { data.launchCount = n - 1; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
             Assert.Equal(n == 3 || n == 7 || n == 10 || n == 15, PopupController.isOpen);
         }
-        relaunch(() => { data.launchCount = 2; data.offerRateCompleted = true; PlayerPrefs.SetInt("FirstDay", DateTime.Now.Day); });
+        relaunch(() => { data.launchCount = 2; data.offerRateCompleted = true; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
         Assert.False(PopupController.isOpen);
 
-        relaunch(() => { data.launchCount = 2; PlayerPrefs.SetInt("FirstDay", DateTime.Now.Day); });
+        relaunch(() => { data.launchCount = 2; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
         menu.checkIfDailyBonusShouldBeDisplayed();
         PopupController.instance.buttonClicked(0);
         Game.frames(5);
