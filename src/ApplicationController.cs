@@ -35,7 +35,7 @@ public class ApplicationController : MonoBehaviour {
         DataController.instance.rejectedSignIn = true;
         //Display the error message
         if (Time.realtimeSinceStartup > 10f && Time.time - lastAuthenticationAttempt < 8f) {
-            PopupController.display(ScriptLocalization.error, "ScriptLocalization.googleplaysigninerror");          
+            PopupController.display(ScriptLocalization.error, ScriptLocalization.googleplaysigninerror);          
             PopupController.addButton("OK", null, PopupButtonColor.YELLOW);
         }
     }

@@ -62,9 +62,9 @@ public class InputController : MonoBehaviour {
 
     private float sensitivity = 0.5f;
 
-    public Color slowMotionFullColor = new Color(72f, 157f, 36f);
-    public Color slowMotionHalfColor = new Color(72f, 157f, 36f);
-    public Color slowMotionEmptyColor = new Color(72f, 157f, 36f);
+    public Color slowMotionFullColor = new Color(72f / 255f, 157f / 255f, 36f / 255f);
+    public Color slowMotionHalfColor = new Color(72f / 255f, 157f / 255f, 36f / 255f);
+    public Color slowMotionEmptyColor = new Color(72f / 255f, 157f / 255f, 36f / 255f);
 
 	public void brakePressed() { // apenas para botoes
 		isBrakePressed = true;

@@ -3,6 +3,7 @@
 /// </summary>
 public static class ScriptLocalization {
     public static string error = "ERROR";
+    public static string googleplaysigninerror = "Sign-in failed. Please try again.";
     public static string day = "DAY {0}";
     public static string bonus_ticket = "{0} TICKET";
     public static string bonus_coin = "{0} COINS";
