@@ -215,7 +215,7 @@ public class ApplicationController : MonoBehaviour {
                 }
                 // This lets the revive countdown run again, which WatchVideo stopped when no ad
                 // was ready.
-                if(curVideoType == VideoTypeReward.Revive && GameController.instance != null)
+                if(curVideoType == VideoTypeReward.Revive && GameController.instance != null && GameController.instance.revivalGo.activeSelf)
                 {
                     GameController.instance.StartCountDown = true;
                 }

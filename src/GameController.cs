@@ -238,6 +238,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     private void displayGameOver()
     {
+        if (gameStatus == GameStatus.GAMEOVER) return;
         RiseSdk.Instance.CloseBanner();
         RiseSdk.Instance.ShowAd("passlevel");
 
@@ -426,6 +427,8 @@ public class GameController : MonoBehaviour
     /// </summary>
     public static void playAgain()
     {
+        instance.CancelInvoke();
+        instance.extraCountDownChance = true;
         resetProperties();
         instance.carController.resetCar();
         instance.inGameController.displayUI();
@@ -779,6 +782,7 @@ public class GameController : MonoBehaviour
 
     private void SetCountDownTime()
     {
+        if (gameStatus == GameStatus.GAMEOVER) return;
         revivalGo.SetActive(true);
         StartCountDown = true;
         UnityEngine.Time.timeScale = 0;

@@ -317,6 +317,15 @@ public class RaceTests {
         Assert.Equal("8", game.countDown_text.text);
         Game.frames(425);
         gameOverAfterHalfASecond();
+        // "No thanks" while the no-video notice shows ends that run alone; a restart runs on.
+        reviveShown();
+        game.ClickVideoToRive();
+        game.CancelVideoToRive();
+        gameOverAfterHalfASecond();
+        input.restartClicked();
+        clearRoad();
+        Game.frames(900);
+        Assert.Equal((GameStatus.INGAME, false), (status, GameOverController.isOpen));
     }
 
     [Fact] // 17
@@ -394,6 +403,22 @@ public class RaceTests {
         Assert.NotEqual(flash, hud.timeLeftLabel.color);
         Game.frames(660);
         Assert.Equal((GameStatus.GAMEOVER, true, Color.white), (status, GameOverController.isOpen, hud.timeLeftLabel.color));
+        // A crash as the clock runs out, with or without a revive left: one game over, paid once.
+        foreach (bool chance in new[] { true, false }) {
+            Game.race(GameType.TIME_ATTACK);
+            clearRoad();
+            game.extraCountDownChance = chance;
+            Game.frames(600);
+            Host.SetAxis("Vertical", -1);
+            Game.frames(2400);
+            until(() => GameController.timeAttackLeftTime < 0.3f);
+            crash();
+            until(() => GameOverController.isOpen);
+            int paid = coins;
+            Game.frames(120);
+            Assert.Equal((paid, false), (coins, revive));
+            Assert.True(paid > 0);
+        }
     }
 
     [Fact]
@@ -466,12 +491,19 @@ public class RaceTests {
         Game.frames(3);
         Assert.Equal((GameStatus.INGAME, 1f), (status, Time.timeScale));
         Assert.True(pos.z > z);
+        crash();
         input.pauseClicked();
         input.restartClicked();
         Assert.True(PopupController.isOpen);
         PopupController.instance.buttonClicked(1);
         Assert.Equal((false, 0f), (PauseController.isOpen, pos.z));
-        Game.frames(181);
+        clearRoad();
+        // The crash just before the restart stays in the old run; the new run keeps its revive.
+        Game.frames(181 + 62);
+        Assert.Equal((GameStatus.INGAME, false), (status, revive));
+        crash();
+        Game.frames(62);
+        Assert.True(revive);
         input.pauseClicked();
         input.homeClicked();
         Game.frames(1);
