@@ -22,6 +22,11 @@ static class Menu {
 
     static string prefs = Path.Combine(Path.GetTempPath(), "menutests-prefs.json");
 
+    // Marks the daily-bonus popup as shown today; FirstDay holds a count of days.
+    public static void bonusShownToday() {
+        PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days);
+    }
+
     // A new run of the game on the PlayerPrefs file that `before` wrote in the run before it.
     public static void relaunch(Action before) {
         Game.start();
@@ -226,7 +231,7 @@ public class MenuJobs {
 
     [Fact]
     public void reviewAskedOnThirdLaunchAndYesOpensStore() {
-        relaunch(() => { data.launchCount = 2; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
+        relaunch(() => { data.launchCount = 2; bonusShownToday(); });
         Assert.Equal(3, data.launchCount);
         Assert.True(PopupController.isOpen);
         menu.checkIfDailyBonusShouldBeDisplayed();
@@ -428,13 +433,13 @@ public class MenuRules {
     public void reviewAskedOnlyOnListedLaunchesAndNoGoesOnWithQueue() {
         int[] launches = { 2, 3, 4, 7, 10, 15, 16 };
         foreach (int n in launches) {
-            relaunch(() => { data.launchCount = n - 1; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
+            relaunch(() => { data.launchCount = n - 1; bonusShownToday(); });
             Assert.Equal(n == 3 || n == 7 || n == 10 || n == 15, PopupController.isOpen);
         }
-        relaunch(() => { data.launchCount = 2; data.offerRateCompleted = true; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
+        relaunch(() => { data.launchCount = 2; data.offerRateCompleted = true; bonusShownToday(); });
         Assert.False(PopupController.isOpen);
 
-        relaunch(() => { data.launchCount = 2; PlayerPrefs.SetInt("FirstDay", (DateTime.Now - DateTime.MinValue).Days); });
+        relaunch(() => { data.launchCount = 2; bonusShownToday(); });
         menu.checkIfDailyBonusShouldBeDisplayed();
         PopupController.instance.buttonClicked(0);
         Game.frames(5);
