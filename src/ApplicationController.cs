@@ -90,7 +90,7 @@ public class ApplicationController : MonoBehaviour {
     void init() {
 
         QualitySettings.SetQualityLevel(DataController.instance.qualityLevel);
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
         DataController.instance.launchCount++;
         // Only quality levels above 0 ask for 60 fps.

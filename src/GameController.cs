@@ -209,12 +209,12 @@ public class GameController : MonoBehaviour
         LoadingController.hide();
         if (ApplicationController.gameType == GameType.FREE_RIDE)
         {
-            UnityEngine.Time.timeScale = 0;
+            Time.timeScale = 0;
             FreeModeSettingsController.display();
         }
         else if (InputController.instance.controlMode == ControlMode.SWIPE && DataController.instance.shouldDisplayTutorialForControls)
         {
-            UnityEngine.Time.timeScale = 0;
+            Time.timeScale = 0;
             TutorialController.displayControls();
         }
         else
@@ -271,7 +271,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void freeModeSettingsCompleted(float speed, float density)
     {
-        UnityEngine.Time.timeScale = 1;
+        Time.timeScale = 1;
         freeModeSpeed = speed;
         freeModeDensity = density;
         trafficController.maxAICount = Mathf.RoundToInt(instance.freeModeDensity * 14);
@@ -345,7 +345,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            return (nearPassMaximumDuration + lastNearPassTime - (float)UnityEngine.Time.time) / nearPassMaximumDuration;
+            return (nearPassMaximumDuration + lastNearPassTime - Time.time) / nearPassMaximumDuration;
         }
     }
     public static string getTimeLeft()
@@ -361,7 +361,7 @@ public class GameController : MonoBehaviour
     }
     private void homeButtonClicked()
     {
-        UnityEngine.Time.timeScale = 1;
+        Time.timeScale = 1;
         LoadingController.display();
         resetProperties();
         Application.LoadLevel("mainmenu");
@@ -412,7 +412,7 @@ public class GameController : MonoBehaviour
     public void pauseButtonClicked()
     {
         prepareFinalValues();
-        UnityEngine.Time.timeScale = 0;
+        Time.timeScale = 0;
         gameStatus = GameStatus.PAUSED;
         PauseController.instance.display();
 
@@ -439,7 +439,7 @@ public class GameController : MonoBehaviour
         if (ApplicationController.gameType == GameType.TIME_ATTACK)
         {
             timeAttackLeftTime = timeAttackDuration;
-            timeAttackStartTime = UnityEngine.Time.time;
+            timeAttackStartTime = Time.time;
         }
         if (gameRestarted != null)
         {
@@ -448,7 +448,7 @@ public class GameController : MonoBehaviour
 
         InGameController.instance.startTimer();
 
-        UnityEngine.Time.timeScale = 1;
+        Time.timeScale = 1;
 
         RiseSdk.Instance.ShowBanner(3);
     }
@@ -553,7 +553,7 @@ public class GameController : MonoBehaviour
     /// </summary>
     public void screenTimerEnded()
     {
-        UnityEngine.Time.timeScale = isSlowMotionActive ? 0.25f : 1;
+        Time.timeScale = isSlowMotionActive ? 0.25f : 1;
         if (gameStatus == GameStatus.PAUSED)
         {
             if (gameResumed != null)
@@ -584,7 +584,7 @@ public class GameController : MonoBehaviour
         isSlowMotionActive = !isSlowMotionActive;
         if (isSlowMotionActive)
         {
-            UnityEngine.Time.timeScale = 0.25f;
+            Time.timeScale = 0.25f;
             // While slow motion is on, strafe speed is five times the handling value, which makes
             // up for timeScale being 0.25.
             carController.currentStrafeSpeed = carController.cachedCarData.upgradedHandling * 5;
@@ -592,7 +592,7 @@ public class GameController : MonoBehaviour
         }
         else
         {
-            UnityEngine.Time.timeScale = 1;
+            Time.timeScale = 1;
             carController.currentStrafeSpeed = carController.cachedCarData.upgradedHandling;
             soundController.endSlowDownAudio();
         }
@@ -604,7 +604,7 @@ public class GameController : MonoBehaviour
     }
     public void tutorialEnded()
     {
-        UnityEngine.Time.timeScale = 1;
+        Time.timeScale = 1;
         trafficController.enabled = true;
         InGameController.instance.startTimer();
     }
@@ -699,7 +699,7 @@ public class GameController : MonoBehaviour
             if (CarController.instance.currentSpeed > 100)
             {
                 willDisplayTutorialForHighSpeed = false;
-                UnityEngine.Time.timeScale = 0;
+                Time.timeScale = 0;
                 TutorialController.displayHighSpeed();
             }
         }
@@ -709,7 +709,7 @@ public class GameController : MonoBehaviour
             if (CarController.instance.currentSpeed > 120)
             {
                 willDisplayTutorialForSlowMotion = false;
-                UnityEngine.Time.timeScale = 0;
+                Time.timeScale = 0;
                 TutorialController.displaySlowMotion();
             }
         }
@@ -785,7 +785,7 @@ public class GameController : MonoBehaviour
         if (gameStatus == GameStatus.GAMEOVER) return;
         revivalGo.SetActive(true);
         StartCountDown = true;
-        UnityEngine.Time.timeScale = 0;
+        Time.timeScale = 0;
     }
 
     public bool extraCountDownChance = true;
@@ -795,7 +795,7 @@ public class GameController : MonoBehaviour
         countDown_text.text = "10";
         CountDownTime = 0;
         revivalGo.SetActive(false);
-        UnityEngine.Time.timeScale = 1;
+        Time.timeScale = 1;
         carController.realignCar();
     }
 
@@ -811,7 +811,7 @@ public class GameController : MonoBehaviour
         countDown_text.text = "10";
         CountDownTime = 0;
         StartCountDown = false;
-        UnityEngine.Time.timeScale = 1;
+        Time.timeScale = 1;
         carController.stopCar();
         prepareFinalValues();
         Invoke("displayGameOver", 0.5f);
