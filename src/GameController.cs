@@ -123,20 +123,7 @@ public class GameController : MonoBehaviour
         }
         trafficController = (GameObject.Instantiate(Resources.Load(trafficControllerPath)) as GameObject).GetComponent<TrafficController>();
 
-        string carPath;
-        if (DataController.instance.qualityLevel > 0)
-        {
-            carPath = "Cars/" + ApplicationController.selectedCar;
-        }
-        else
-        {
-            carPath = "Cars/" + ApplicationController.selectedCar;
-        }
-
-
-
-        // The car is created from the CarSelect prefab list by index, so the carPath worked out
-        // above is never used.
+        // The car is created from the CarSelect prefab list by index.
         GameObject car = GameObject.Instantiate(CarSelect.Instance.CarPrefab[ApplicationController.curentcarindex]) as GameObject;
 
 

@@ -47,7 +47,6 @@ public class GameFlareController : MonoBehaviour
                 {
                     continue;
                 }
-                float difference = Quaternion.Angle(flares[i].container.rotation, Camera.main.transform.rotation);
                 Vector3 direction = Camera.main.transform.position - flares[i].container.position;
                 // Each flare sits 0.45 units from its container, toward the camera.
                 flares[i].flare.position = flares[i].container.position + direction.normalized * 0.45f;

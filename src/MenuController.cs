@@ -303,10 +303,6 @@ public class MenuController : MonoBehaviour {
         float startTime = Time.time;
         float duration = 0.3f;
         float endTime = startTime + duration;
-        float startX = 200;
-        float endX = 0;
-        float startAlpha = 0;
-        float endAlpha = 1;
         while (Time.time < endTime) {
             yield return new WaitForEndOfFrame();
         }
@@ -356,10 +352,6 @@ public class MenuController : MonoBehaviour {
         float startTime = Time.time;
         float duration = 0.3f;
         float endTime = startTime + duration;
-        float startX = 0;
-        float endX = 200;
-        float startAlpha = 1;
-        float endAlpha = 0;
         while (Time.time < endTime) {
             yield return new WaitForEndOfFrame();
         }
