@@ -275,13 +275,13 @@ public class ApplicationController : MonoBehaviour {
             rewardCallbacks += GetLevelByVideo;
         }
         // The ad listener is added for each request and removed on finish, close or load failure.
-        RiseSdkListener.OnAdEvent += GetFreeCoin;
+        RiseSdkListener.OnAdEvent += OnRewardAdEvent;
         RiseSdk.Instance.ShowRewardAd((int)videoType);
         return true;
         
     }
 
-    public void GetFreeCoin(RiseSdk.AdEventType result, int videoType, string tag, int AD_Type)
+    public void OnRewardAdEvent(RiseSdk.AdEventType result, int videoType, string tag, int AD_Type)
     {
         if (result == RiseSdk.AdEventType.REWARD_FINISH)
         {
@@ -289,14 +289,14 @@ public class ApplicationController : MonoBehaviour {
             if (rewardCallbacks != null)
                 rewardCallbacks();
 
-            RiseSdkListener.OnAdEvent -= GetFreeCoin;
+            RiseSdkListener.OnAdEvent -= OnRewardAdEvent;
             Debug.LogError("success: free coin: " + 350);
         }
         if (result == RiseSdk.AdEventType.REWARD_CLOSE || result == RiseSdk.AdEventType.REWARD_LOADFAILED)
         {
             RiseSdk.Instance.Toast("Fails" + curVideoType);
             Debug.LogError("fails");
-            RiseSdkListener.OnAdEvent -= GetFreeCoin;
+            RiseSdkListener.OnAdEvent -= OnRewardAdEvent;
             rewardCallbacks = null;
             // A closed or failed revive video resets the countdown to 10 and cancels the revive.
             if (curVideoType == VideoTypeReward.Revive && GameController.instance != null)

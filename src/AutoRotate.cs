@@ -9,7 +9,7 @@ public class AutoRotate : MonoBehaviour {
     }
 
     public bool ignoreTimeScale = false;
-    public AutoRotate.Axis axis = Axis.Y;
+    public Axis axis = Axis.Y;
     /// <summary>
     /// For example, 100 degrees per second at 60 fps turns about 1.67 degrees per frame.
     /// </summary>

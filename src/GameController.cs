@@ -89,7 +89,7 @@ public class GameController : MonoBehaviour
 
 
 
-    private void loadGetNew(string sceneName)
+    private void loadLevelFromAssetBundle(string sceneName)
     {
 
         // The asset bundle is unloaded with false, so the instantiated level stays alive after its

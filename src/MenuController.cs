@@ -55,8 +55,8 @@ public class MenuController : MonoBehaviour {
     public void ShareButtonClick() {
     }
     // 播放动画
-    public void PlayAnimation(bool istrue) {
-        if (istrue) {
+    public void PlayAnimation(bool isOn) {
+        if (isOn) {
             freerewardGo.GetComponent<Animation>().Play();
         } else {
             freerewardGo.GetComponent<Animation>().Stop();
@@ -89,7 +89,7 @@ public class MenuController : MonoBehaviour {
         hideActiveScreen();
         MiniGameController.instance.display();
     }
-    void ButtonClicked() {
+    void buttonQuitClicked() {
         PopupController.display("ScriptLocalization.pleaseconfirm", "ScriptLocalization.areyousuretoquit");
         PopupController.addButton("ScriptLocalization.ok", null, PopupButtonColor.YELLOW);
     }
@@ -211,11 +211,11 @@ public class MenuController : MonoBehaviour {
     /// <returns><c>true</c>, if review should be asked, <c>false</c> otherwise.</returns>
     public bool checkIfReviewShouldBeAsked() {
         int launchCount = DataController.instance.launchCount;
-        List<int> randomNumbers = new List<int>() { 3, 7, 10, 15, 20, 30, 40, 50 };
+        List<int> reviewLaunchCounts = new List<int>() { 3, 7, 10, 15, 20, 30, 40, 50 };
 
         // The review is offered only when launchCount exactly equals one of these values, for
         // example the 3rd or 7th launch, never the 4th.
-        if (!didAskForReview && randomNumbers.IndexOf(launchCount) >= 0 && !DataController.instance.offerRateCompleted) {
+        if (!didAskForReview && reviewLaunchCounts.IndexOf(launchCount) >= 0 && !DataController.instance.offerRateCompleted) {
             startupActions.Add(askForReview);
             return true;
         }
