@@ -1,4 +1,4 @@
-// Menu-side tests: one per job of issue 3 (MenuJobs), then the rules and branches those jobs rest on (MenuRules).
+// Menu-side tests: one per menu job (MenuJobs), then the rules and branches those jobs rest on (MenuRules).
 using System;
 using System.IO;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The race's jobs (issue 4: 11 to 23) and the rules they rest on, played as a player does.
+// The race's jobs and the rules they rest on, played as a player does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
